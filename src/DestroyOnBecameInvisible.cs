@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyOnBecameInvisible : MonoBehaviour
+{
+    private void OnBecameInvisible()
+    {
+        Destroy(gameObject);
+    }
+}

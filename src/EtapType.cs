@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of turn given to etap tiles through SetRowAndPositionAsEtap.
+/// </summary>
+public enum EtapType
+{
+    Straight,
+    Left,
+    Right
+}

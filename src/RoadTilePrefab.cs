@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class RoadTilePrefab
+{
+    public RoadType Type;
+    public GameObject Prefab;
+}

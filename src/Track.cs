@@ -1,0 +1,9 @@
+/// <summary>
+/// None is the unset default of RoadTile.CurrentPosition.
+/// </summary>
+public enum Track
+{
+    Left,
+    Right,
+    None
+}
