@@ -81,12 +81,12 @@ public class RoadTile : MonoBehaviour
         _repairSoundManager?.PlayRepairSound(Type);
     }
 
-    public (Vector3, Vector3, RoadType) GetPositionsAndType()
+    public (Vector3 enter, Vector3 end, RoadType roadType) GetPositionsAndType()
     {
         return (_entryPoint.position, _exitPoint.position, Type);
     }
 
-    public (Vector3, Vector3, Vector3, EtapType) GetPositionsAndTypeAsEtap()
+    public (Vector3 enter, Vector3, Vector3 end, EtapType type) GetPositionsAndTypeAsEtap()
     {
         return (_entryPoint.position, _exitPoint.position, _centerPoint.position, EtapType);
     }
