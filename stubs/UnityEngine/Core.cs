@@ -372,7 +372,11 @@ namespace UnityEngine
             var method = behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (method != null && behaviour && behaviour.gameObject.activeSelf)
             {
-                Try(() => method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : args) != null);
+                Try(() =>
+                {
+                    method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : args);
+                    return true;
+                });
             }
         }
 
