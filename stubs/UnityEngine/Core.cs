@@ -268,8 +268,9 @@ namespace UnityEngine
                     }
                 }
             }
-            var camera = All().Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-            foreach (var renderer in All().Select(g => g.GetComponent<Renderer>()).Where(r => r != null && !r._invisible))
+            var objects = All();
+            var camera = objects.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+            foreach (var renderer in objects.Select(g => g.GetComponent<Renderer>()).Where(r => r != null && !r._invisible))
             {
                 if (camera != null && renderer.transform.position.z < camera.transform.position.z)
                 {
@@ -329,19 +330,16 @@ namespace UnityEngine
 
         internal static void Awake(IEnumerable<Transform> roots)
         {
-            foreach (var root in roots.ToList())
+            foreach (var (gameObject, _) in Tree(false, roots.ToList()))
             {
-                foreach (var child in root._children.ToList())
-                {
-                    Awake(new[] { child });
-                }
-                SendAll(root.gameObject, "Awake");
+                SendAll(gameObject, "Awake");
             }
         }
 
-        internal static List<GameObject> All(bool activeOnly = true) => Tree(activeOnly).Select(x => x.gameObject).ToList();
+        internal static List<GameObject> All() => Tree(true).Select(x => x.gameObject).ToList();
 
-        private static List<(GameObject gameObject, int depth)> Tree(bool activeOnly)
+        /// <summary>The objects below the given roots (the scene's by default) in hierarchy order, with their depth.</summary>
+        private static List<(GameObject gameObject, int depth)> Tree(bool activeOnly, List<Transform> roots = null)
         {
             var list = new List<(GameObject, int)>();
             void Add(List<Transform> level, int depth)
@@ -352,7 +350,7 @@ namespace UnityEngine
                     Add(t._children, depth + 1);
                 }
             }
-            Add(_roots, 0);
+            Add(roots ?? _roots, 0);
             return list;
         }
 
