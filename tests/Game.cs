@@ -36,6 +36,8 @@ public abstract class Game
 
     protected static List<RoadRow> Rows() => Field<List<RoadRow>>(Object.FindObjectsOfType<RoadBuilder>()[0], "_rows");
 
+    protected static int Stage() => Object.FindObjectsOfType<RoadBuilder>()[0]._currentStage;
+
     protected static RoadTile[] Tiles() => Object.FindObjectsOfType<RoadTile>();
 
     /// <summary>The tiles that RepairManager holds: those of the level drawn last.</summary>

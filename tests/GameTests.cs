@@ -96,9 +96,9 @@ public class GameTests : Game
         Assert.True(Find<Renderer>("Visual").material.GetFloat("Vector1_4279E2E5") > 1);
 
         RepairAll();
-        Assert.True(WaitFor(() => Object.FindObjectsOfType<RoadBuilder>()[0]._currentStage == 3));
+        Assert.True(WaitFor(() => Stage() == 3));
         RepairAll();
-        Assert.True(WaitFor(() => Object.FindObjectsOfType<RoadBuilder>()[0]._currentStage == 4));
+        Assert.True(WaitFor(() => Stage() == 4));
         Assert.NotEqual("Death", animator.state);
     }
 
@@ -135,7 +135,7 @@ public class GameTests : Game
         Assert.True(WaitFor(() => !firstRow.Any(t => t)));
         Assert.True(GameObject.Find("Camera").transform.position.z > firstRow[0].transform.position.z);
         RepairAll();
-        Assert.True(WaitFor(() => !pickups.Any(p => p) && Object.FindObjectsOfType<RoadBuilder>()[0]._currentStage == 3));
+        Assert.True(WaitFor(() => !pickups.Any(p => p) && Stage() == 3));
 
         // A level drawn at the start point lies behind the camera now: its tiles go, and leave RepairManager.
         Do("key Space", "wait 0.1");
@@ -149,7 +149,7 @@ public class GameTests : Game
         Play("Ann", 0);
         var options = Field<OptionButton[]>(Object.FindObjectsOfType<InGameUI>()[0], "_options");
         Do("key Space", "wait 0.1");
-        Assert.Equal(2, Object.FindObjectsOfType<RoadBuilder>()[0]._currentStage);
+        Assert.Equal(2, Stage());
         Assert.Equal(16, Tiles().Length);
         Assert.Equal(8, LevelTiles().Count);
         Assert.Equal(3, options.Count(o => o.IsActive));

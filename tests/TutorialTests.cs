@@ -44,7 +44,7 @@ public class TutorialTests : Game
         Assert.Equal("Page3", Find<Image>("Tutorial").sprite.name);
         RepairAll();
 
-        Assert.True(WaitFor(() => Object.FindObjectsOfType<RoadBuilder>()[0]._currentStage == 4) && AtEtap());
+        Assert.True(WaitFor(() => Stage() == 4) && AtEtap());
         Assert.Equal(3, Rows().Count);
         Assert.Equal(3, Object.FindObjectsOfType<Button>().Count(b => b.interactable && b.name.StartsWith("Option")));
         Assert.Null(Find<Image>("Tutorial").sprite);
