@@ -102,7 +102,7 @@ public class PlayerManager : MonoBehaviour
         }
         if (isDead)
         {
-            transform.position = Vector3.MoveTowards(transform.position, transform.position + new Vector3(0, 0, 1), MoveSpeed * Time.deltaTime);
+            transform.position = Vector3.MoveTowards(transform.position, transform.position + Vector3.forward, MoveSpeed * Time.deltaTime);
             return;
         }
         transform.position = Vector3.MoveTowards(transform.position, Target, MoveSpeed * Time.deltaTime);
@@ -136,8 +136,7 @@ public class PlayerManager : MonoBehaviour
             EtapCounter++;
             MoveSpeed *= 1.2f;
 
-            var e = lastTrack;
-            switch (e)
+            switch (lastTrack)
             {
                 case Track.Left:
                     Target = atEntryPoint ? etap.leftRoadStart : etap.leftEtapEnd;
@@ -173,8 +172,7 @@ public class PlayerManager : MonoBehaviour
                     {
                         _inGameUI.ShowButtons();
 
-                        var t = etap.rightType;
-                        switch (t)
+                        switch (etap.rightType)
                         {
                             case EtapType.Straight:
                                 _animator.Play("EtapStraight");
