@@ -72,7 +72,7 @@ public class RepairManager : MonoBehaviour
             left.GetPositionsAndTypeAsEtap().type,
 
             right.GetPositionsAndTypeAsEtap().enter,
-            right.GetPositionsAndTypeAsEtap().Item2,
+            right.GetPositionsAndTypeAsEtap().exit,
             right.GetPositionsAndTypeAsEtap().end,
             right.GetPositionsAndTypeAsEtap().type);
     }

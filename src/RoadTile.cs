@@ -86,7 +86,7 @@ public class RoadTile : MonoBehaviour
         return (_entryPoint.position, _exitPoint.position, Type);
     }
 
-    public (Vector3 enter, Vector3, Vector3 end, EtapType type) GetPositionsAndTypeAsEtap()
+    public (Vector3 enter, Vector3 exit, Vector3 end, EtapType type) GetPositionsAndTypeAsEtap()
     {
         return (_entryPoint.position, _exitPoint.position, _centerPoint.position, EtapType);
     }
