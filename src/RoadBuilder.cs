@@ -43,8 +43,8 @@ public class RoadBuilder : MonoBehaviour
 
         playerName = playerName + currentPlayerRound.ToString();
 
-        var rnd = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(playerName));
-        _random = new System.Random(BitConverter.ToInt32(rnd, 0));
+        var hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(playerName));
+        _random = new System.Random(BitConverter.ToInt32(hash, 0));
 
         _ui.ClearOptions();
         GenerateNextLevel(Vector3.forward * 5);
