@@ -120,7 +120,7 @@ public static class Scenes
         var tutorial = Make("Tutorial", ui.gameObject);
         Set(tutorial.AddComponent<TutorialUI>(), "_tutorialImage", tutorial.AddComponent<Image>(), "_tutorialImages", Pages);
         var fade = Make("Fade", ui.gameObject).AddComponent<Image>();
-        fade.color = new Color(0, 0, 0, 0);
+        fade.color = Color.clear;
         var pauseUI = Make("PauseUI", ui.gameObject);
         pauseUI.SetActive(false);
         var resumeRestart = Button("ResumeRestart", pauseUI, ui.RestartResumeGame).gameObject.AddComponent<Image>();

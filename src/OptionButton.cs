@@ -30,7 +30,7 @@ public class OptionButton
             _image = _button.GetComponent<Image>();
         }
         _image.sprite = _buttonSprite = null;
-        _image.color = new Color(0, 0, 0, 0);
+        _image.color = Color.clear;
         _button.onClick.RemoveAllListeners();
     }
 

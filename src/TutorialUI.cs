@@ -14,7 +14,7 @@ public class TutorialUI : MonoBehaviour
     private void Start()
     {
         _tutorialImage.sprite = null;
-        _tutorialImage.color = new Color(0, 0, 0, 0);
+        _tutorialImage.color = Color.clear;
     }
 
     public void ShowUIDelayed(float seconds)
@@ -39,6 +39,6 @@ public class TutorialUI : MonoBehaviour
 
         Time.timeScale = 1;
         _tutorialImage.sprite = null;
-        _tutorialImage.color = new Color(0, 0, 0, 0);
+        _tutorialImage.color = Color.clear;
     }
 }

@@ -96,6 +96,7 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
+        public static Color clear => new Color(0, 0, 0, 0);
 
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
